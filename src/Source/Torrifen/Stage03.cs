@@ -436,7 +436,7 @@ namespace Torrifen
 			
 			//落下物登録
 			ImageAsset image   = imageAssetManager.FindImage(@"game_stage3_dodai.png");
-			PhysicsDropItem item = new PhysicsDropItem(standScale);
+			PhysicsDropItem item = new PhysicsDropItem(standScale, 0, 0, 0, 0);
 			item.Image = image;
 			item.SetSize(image.Width, image.Height);
 			item.FrameCount = 1;
@@ -574,7 +574,7 @@ namespace Torrifen
 				}
 				break;
 			default:
-					item = new PhysicsDropItem();
+					item = new PhysicsDropItem(0, 0, 0, 0, 0);
 				break;
 			}
 			AddDropItem(item);

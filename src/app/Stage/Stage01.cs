@@ -13,7 +13,7 @@ using Sce.PlayStation.Core.Audio;
 
 namespace Torrifen
 {
-	public class Stage01 : Torrifen.Stage
+	public class Stage01 : Stage
 	{
 		public Stage01 (GameScene scene, float scale, ImageAssetManager manager, int p) : base (scene, scale, manager, p)
 		{
@@ -306,7 +306,7 @@ namespace Torrifen
 			//			ここまで（発射台の画像の剛体を作る）
 	
 			//		次のアイテムを入れておく用のTriggerばこを設置
-			this.triggerIndex = this.numBody++;
+			this.triggerIndex = this.numBody - 1;
 			
 			//			ここから（発射台の画像の次のアイテムを格納してくれるbodyを作る。箱）
 			for (int i = 0; i < this.itemNumber; i++) {
@@ -343,14 +343,14 @@ namespace Torrifen
 						+ (Math.PI / 10)
 						 * (float)Math.Floor ((float)i / 2);
 				}
-				Vector2 position = new Vector2 (
+				Vector2 circlePosition = new Vector2 (
                     150.0f * (float)Math.Cos (rad),
 					150.0f * (float)Math.Sin (rad) + 182.0f
 				);
 				this.sceneBodies [this.numBody] =
 					new PhysicsBody (this.sceneShapes [4], mass);
 				this.sceneBodies [this.numBody].position =
-					position * this.screenScale;
+					circlePosition * this.screenScale;
 				this.sceneBodies [this.numBody].rotation = 0f;
 				this.sceneBodies [this.numBody].shapeIndex = 4;
 				this.sceneBodies [this.numBody].groupFilter = 1;

@@ -455,7 +455,7 @@ namespace Torrifen
 			AudioManager.Play();
 
 			recordScore = OptionManager.GetStageScore(stageNumber);
-			recordLabel.Number = recordScore;
+			recordLabel.Number = (recordScore == -1) ? 0 : recordScore;
 			currentStage.objectUpdate(0, renderScale);
 			setScore(currentStage.Score);
 			timeLabel.Number = (long)Math.Ceiling((float)currentStage.TimeLimit / 1000f);

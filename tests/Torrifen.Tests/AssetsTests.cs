@@ -1,0 +1,77 @@
+using System.Text.RegularExpressions;
+using Sce.PlayStation.HighLevel.UI;
+using Torrifen;
+using Xunit;
+
+namespace Torrifen.Tests
+{
+	public class AssetsTests
+	{
+		// Every screen, dialog and stage opens its files: a missing one throws FileNotFoundException.
+		[Fact]
+		public void EveryScreenAndStageFindsItsFiles()
+		{
+			Play.Start();
+			Go(230 + 205, 346, "StoreScene");			// locked stage 2
+			for (int i = 1; i < 5; i++) {
+				Play.TapDesign(i == 1 ? 762 : 390 + 251 * (i - 2), i == 1 ? 317 : 497);
+				Until("dialog shown: PurchaseDialog", i);
+				Play.TapDesign(1183, 93);
+				Until("dialog hidden: PurchaseDialog", i);
+			}
+			Go(1181, 93, "SelectScene");
+			Go(639, 467, "HelpScene");
+			Go(1181, 93, "SelectScene");
+			Go(839, 467, "OptionScene");
+			Go(1181, 93, "SelectScene");
+			Go(439, 467, "AboutScene");
+			Play.TapDesign(640, 269);
+			Play.Frames(2);
+			string look = Play.Look();
+			Play.TapDesign(1183, 89);
+			Play.TapDesign(640, 459);
+			Play.Frames(2);
+			look += Play.Look();
+			foreach (string text in new[] { "agreement1", "agreement2", "policy", "contact" })
+				Assert.Contains("text=\"" + System.IO.File.ReadAllText("/Application/assets/text/" + text + ".txt") + "\"", look);
+			Play.TapDesign(1183, 89);
+			Go(1183, 89, "SelectScene");
+
+			for (int stage = 2; stage <= 5; stage++)
+				OptionManager.SetPurchasedStage(stage, true);
+			UISystem.SetScene(new SelectScene(false));
+			for (int stage = 1; stage <= 5; stage++) {
+				Go(230 + 205 * (stage - 1), 346, "GameScene");
+				Until("dialog hidden: GameReadyDialog", stage);
+				if (stage == 1) {
+					Until("dialog shown: TimeUpDialog", 1);
+					Go(790, 590, "SelectScene");
+				} else
+					UISystem.SetScene(new SelectScene(false));
+			}
+			System.IO.File.WriteAllText("/tmp/assets/walk.txt", Play.Output);
+			{
+			}
+		}
+
+		static void Go(float dx, float dy, string scene)
+		{
+			int n = Count("scene: " + scene);
+			Play.TapDesign(dx, dy);
+			Until("scene: " + scene, n + 1);
+			Play.Frames(20);
+		}
+
+		static void Until(string line, int count)
+		{
+			for (int i = 0; i < 3000 && Count(line) < count; i++)
+				Play.Frames(1);
+			Assert.True(Count(line) >= count, line + "\n" + Play.Look());
+		}
+
+		static int Count(string line)
+		{
+			return Regex.Matches(Play.Output, Regex.Escape(line)).Count;
+		}
+	}
+}
