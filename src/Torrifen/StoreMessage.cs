@@ -34,7 +34,7 @@ namespace Torrifen
 			Hidden += (sender, e) => {
 				this.Dispose ();
 			};
-			//this.Show ();
+			this.Show ();
 		}
 
 		public StoreMessage (Exception ex) : this(ex.Message)

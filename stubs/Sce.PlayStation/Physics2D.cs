@@ -123,7 +123,7 @@ namespace Sce.PlayStation.HighLevel.Physics2D
 				bool stuck = false;
 				for (uint j = 0; j < numBody; j++) {
 					PhysicsBody o = sceneBodies [j];
-					if (j == i || o.trigger || compoundMap [j] != j)
+					if (j == i || o.trigger || compoundMap [j] != j || (o.groupFilter & b.groupFilter) == 0)
 						continue;
 					if (o.position.X + o.min.X >= b.position.X + b.max.X || o.position.X + o.max.X <= b.position.X + b.min.X)
 						continue;
