@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using Sce.PlayStation.HighLevel.UI;
-using Torrifen;
 using Xunit;
 
 namespace Torrifen.Tests
@@ -12,7 +11,7 @@ namespace Torrifen.Tests
 		public void EveryScreenAndStageFindsItsFiles()
 		{
 			Play.Start();
-			Go(230 + 205, 346, "StoreScene");			// locked stage 2
+			Go(230 + 205, 346, "StoreScene");			// locked stage 2; then each item's purchase dialog
 			for (int i = 1; i < 5; i++) {
 				Play.TapDesign(i == 1 ? 762 : 390 + 251 * (i - 2), i == 1 ? 317 : 497);
 				Until("dialog shown: PurchaseDialog", i);
@@ -24,7 +23,7 @@ namespace Torrifen.Tests
 			Go(1181, 93, "SelectScene");
 			Go(839, 467, "OptionScene");
 			Go(1181, 93, "SelectScene");
-			Go(439, 467, "AboutScene");
+			Go(439, 467, "AboutScene");			// policy, back, contact
 			Play.TapDesign(640, 269);
 			Play.Frames(2);
 			string look = Play.Look();
@@ -39,18 +38,15 @@ namespace Torrifen.Tests
 
 			for (int stage = 2; stage <= 5; stage++)
 				OptionManager.SetPurchasedStage(stage, true);
-			UISystem.SetScene(new SelectScene(false));
+			UISystem.SetScene(new SelectScene(false));	// its buttons unlocked
 			for (int stage = 1; stage <= 5; stage++) {
 				Go(230 + 205 * (stage - 1), 346, "GameScene");
 				Until("dialog hidden: GameReadyDialog", stage);
-				if (stage == 1) {
+				if (stage == 1) {						// the game's own way back: time up, Top
 					Until("dialog shown: TimeUpDialog", 1);
 					Go(790, 590, "SelectScene");
 				} else
 					UISystem.SetScene(new SelectScene(false));
-			}
-			System.IO.File.WriteAllText("/tmp/assets/walk.txt", Play.Output);
-			{
 			}
 		}
 

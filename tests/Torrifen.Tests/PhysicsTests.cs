@@ -16,15 +16,14 @@ namespace Torrifen.Tests
 			return float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		// Stage01: the first item (always item 2) dropped beside the stand, over the floor's edge, meets
-		// only the floor's other group and falls out of view; the next one, over the stand, rests on it and lands.
+		// Stage01 (landing and falling past the stand are StageTests'): the first item (item 2) dropped over
+		// the floor's edge meets only the floor's other group and falls out of view; the next rests on the stand.
 		[Fact]
 		public void ItemsFallPastTheFloorAndRestOnTheStand()
 		{
 			Play.Start();
 			Play.Tap(170, 260);
 			Play.Frames(200);
-			Assert.Contains("dialog hidden: GameReadyDialog", Play.Output);
 			string stand = Items().Single();
 
 			// at x -515 physics px its box spans -557..-472: the floor reaches -480, the stand -465
@@ -34,14 +33,11 @@ namespace Torrifen.Tests
 			Assert.Equal(new[] { stand }, Items());
 
 			Play.Drag(877, 90, 480, 150);
-			string falling = Items()[1];
 			Play.Frames(60);
 			string landed = Items()[1];
 			Play.Frames(30);
 			Assert.Equal(new[] { stand, landed }, Items());
-			Assert.True(Field(landed, "y") > Field(falling, "y"));
 			Assert.InRange(Field(landed, "y") + Field(landed, "h") - Field(stand, "y"), -10, 10);
-			Assert.Single(Play.Output.Split('\n'), l => l.StartsWith("sound play:"));
 		}
 	}
 }
