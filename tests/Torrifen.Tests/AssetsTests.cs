@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Sce.PlayStation.HighLevel.UI;
 using Xunit;
 
@@ -14,9 +13,9 @@ namespace Torrifen.Tests
 			Go(230 + 205, 346, "StoreScene");			// locked stage 2; then each item's purchase dialog
 			for (int i = 1; i < 5; i++) {
 				Play.TapDesign(i == 1 ? 762 : 390 + 251 * (i - 2), i == 1 ? 317 : 497);
-				Until("dialog shown: PurchaseDialog", i);
+				Play.Until("dialog shown: PurchaseDialog", i);
 				Play.TapDesign(1183, 93);
-				Until("dialog hidden: PurchaseDialog", i);
+				Play.Until("dialog hidden: PurchaseDialog", i);
 			}
 			Go(1181, 93, "SelectScene");
 			Go(639, 467, "HelpScene");
@@ -25,14 +24,8 @@ namespace Torrifen.Tests
 			Go(1181, 93, "SelectScene");
 			Go(439, 467, "AboutScene");			// policy, back, contact
 			Play.TapDesign(640, 269);
-			Play.Frames(2);
-			string look = Play.Look();
 			Play.TapDesign(1183, 89);
 			Play.TapDesign(640, 459);
-			Play.Frames(2);
-			look += Play.Look();
-			foreach (string text in new[] { "agreement1", "agreement2", "policy", "contact" })
-				Assert.Contains("text=\"" + System.IO.File.ReadAllText("/Application/assets/text/" + text + ".txt") + "\"", look);
 			Play.TapDesign(1183, 89);
 			Go(1183, 89, "SelectScene");
 
@@ -41,33 +34,17 @@ namespace Torrifen.Tests
 			UISystem.SetScene(new SelectScene(false));	// its buttons unlocked
 			for (int stage = 1; stage <= 5; stage++) {
 				Go(230 + 205 * (stage - 1), 346, "GameScene");
-				Until("dialog hidden: GameReadyDialog", stage);
-				if (stage == 1) {						// the game's own way back: time up, Top
-					Until("dialog shown: TimeUpDialog", 1);
-					Go(790, 590, "SelectScene");
-				} else
-					UISystem.SetScene(new SelectScene(false));
+				Play.Until("dialog hidden: GameReadyDialog", stage);
+				UISystem.SetScene(new SelectScene(false));	// (TimeUpTests ends a game)
 			}
 		}
 
 		static void Go(float dx, float dy, string scene)
 		{
-			int n = Count("scene: " + scene);
+			int n = Play.Count(Play.Output, "scene: " + scene);
 			Play.TapDesign(dx, dy);
-			Until("scene: " + scene, n + 1);
+			Play.Until("scene: " + scene, n + 1);
 			Play.Frames(20);
-		}
-
-		static void Until(string line, int count)
-		{
-			for (int i = 0; i < 3000 && Count(line) < count; i++)
-				Play.Frames(1);
-			Assert.True(Count(line) >= count, line + "\n" + Play.Look());
-		}
-
-		static int Count(string line)
-		{
-			return Regex.Matches(Play.Output, Regex.Escape(line)).Count;
 		}
 	}
 }

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
@@ -65,6 +68,64 @@ namespace Torrifen.Tests
 			int from = output.GetStringBuilder().Length;
 			UISystem.Look();
 			return Output.Substring(from);
+		}
+
+		// How often part stands in text.
+		public static int Count(string text, string part)
+		{
+			return Regex.Matches(text, Regex.Escape(part)).Count;
+		}
+
+		// Runs frames until the line has been printed that often since Start (50 s at most).
+		public static void Until(string line, int times)
+		{
+			for (int i = 0; i < 3000 && Count(Output, line) < times; i++)
+				Frames(1);
+			Assert.True(Count(Output, line) == times, line + "\n" + Look());
+		}
+
+		// The look lines of the stage's drop items, the stand first.
+		public static string[] Items()
+		{
+			return Look().Split('\n').Where(l => l.StartsWith("PhysicsDropItem")).ToArray();
+		}
+
+		// A number of a look line, e.g. its x.
+		public static float Field(string line, string name)
+		{
+			return float.Parse(Regex.Match(line, " " + name + "=([-0-9.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+		}
+
+		// The GameScene HUD: score (one DrawNumber a digit, ones first), record, time left.
+		public static (long score, long record, long time) Hud()
+		{
+			string look = Look();
+			int d = look.IndexOf("\ndialog ");
+			string scene = d < 0 ? look : look.Substring(0, d);
+			List<long> t = Numbers(scene, "game_time_number.png");
+			long score = 0;
+			for (int i = t.Count - 2; i >= 0; i--)
+				score = score * 10 + t[i];
+			return (score, Numbers(scene, "game_record_number.png")[0], t.Last());
+		}
+
+		// The numbers that the DrawNumbers with this digit strip show, read from their units' cells.
+		public static List<long> Numbers(string look, string digits)
+		{
+			var numbers = new List<long>();
+			bool inside = false;
+			foreach (string line in look.Split('\n').Select(l => l.Trim())) {
+				if (line.StartsWith("UISprite ")) {
+					inside = line.EndsWith("/" + digits);
+					if (inside)
+						numbers.Add(0);
+				} else if (inside && line.StartsWith("UISpriteUnit ")) {
+					float[] part = line.Substring(line.IndexOf("part=") + 5).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+					numbers[numbers.Count - 1] = numbers[numbers.Count - 1] * 10 + (long)(part[0] / part[2]);
+				} else
+					inside = false;
+			}
+			return numbers;
 		}
 
 		static void Touch(float x, float y, TouchStatus status)

@@ -48,29 +48,6 @@ namespace Torrifen.Tests
 			}
 		}
 
-		static string[] Items()
-		{
-			return Play.Look().Split('\n').Where(l => l.StartsWith("PhysicsDropItem")).ToArray();
-		}
-
-		static float Field(string line, string name)
-		{
-			return float.Parse(Regex.Match(line, " " + name + "=([-0-9.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
-		}
-
-		// The HUD score: its digit units (ones first) lie between the score and record labels.
-		static int Score()
-		{
-			string[] lines = Play.Look().Split('\n');
-			int from = Array.FindIndex(lines, l => l.Contains("game_score")), to = Array.FindIndex(lines, l => l.Contains("game_record.png"));
-			string digits = "";
-			foreach (string l in lines.Skip(from).Take(to - from).Where(l => l.Contains("UISpriteUnit"))) {
-				string[] part = Regex.Match(l, "part=([^ ]+)").Groups[1].Value.Split(',');
-				digits = int.Parse(part[0]) / int.Parse(part[2]) + digits;
-			}
-			return int.Parse(digits);
-		}
-
 		// The next item shown in the frame.
 		static string Preview()
 		{
@@ -87,33 +64,33 @@ namespace Torrifen.Tests
 			Play.Frames(200);
 			Assert.Contains("dialog shown: GameReadyDialog", Play.Output);
 			Assert.Contains("dialog hidden: GameReadyDialog", Play.Output);
-			string stand = Items().Single();
-			Assert.Equal(0, Score());
+			string stand = Play.Items().Single();
+			Assert.Equal(0, Play.Hud().score);
 
 			// the first item (a Torrifen one, 50) dropped above the stand falls onto it and lands
-			Play.Drag(877, 90, 480, Field(stand, "y") - 100);
-			Assert.Equal(50, Score());
-			string falling = Items()[1];
+			Play.Drag(877, 90, 480, Play.Field(stand, "y") - 100);
+			Assert.Equal(50, Play.Hud().score);
+			string falling = Play.Items()[1];
 			Play.Frames(90);
-			string[] rest = Items();
+			string[] rest = Play.Items();
 			string landed = rest[1];
-			Assert.True(Field(landed, "y") > Field(falling, "y"));
+			Assert.True(Play.Field(landed, "y") > Play.Field(falling, "y"));
 			Assert.Contains("sound play: /Application/assets/sound/game_sound_torrifen.wav", Play.Output);
 
 			// onto it: refused, the item goes back to its frame
 			string preview = Preview();
-			Play.Drag(877, 90, Field(landed, "x") + Field(landed, "w") / 2, Field(landed, "y") + Field(landed, "h") / 2);
-			Assert.Equal(rest, Items());
-			Assert.Equal(50, Score());
+			Play.Drag(877, 90, Play.Field(landed, "x") + Play.Field(landed, "w") / 2, Play.Field(landed, "y") + Play.Field(landed, "h") / 2);
+			Assert.Equal(rest, Play.Items());
+			Assert.Equal(50, Play.Hud().score);
 			Assert.Equal(preview.Split(' ').Last(), Preview().Split(' ').Last());
-			Assert.InRange(Field(Preview(), "x"), 810, 960);
+			Assert.InRange(Play.Field(Preview(), "x"), 810, 960);
 
 			// beside the stand: counted, then it falls away and its score is taken back (a stack at the top may zoom out)
 			Play.Drag(877, 90, 30, 175);
-			Assert.True(Score() > 50);
+			Assert.True(Play.Hud().score > 50);
 			Play.Frames(100);
-			Assert.Equal(50, Score());
-			Assert.Equal(rest.Select(l => l.Split(' ').Last()), Items().Select(l => l.Split(' ').Last()));
+			Assert.Equal(50, Play.Hud().score);
+			Assert.Equal(rest.Select(l => l.Split(' ').Last()), Play.Items().Select(l => l.Split(' ').Last()));
 		}
 
 		// Torrifen items come in list order, each once it is due (k * 1666 ms), then the cumulative rates pick.
@@ -161,9 +138,9 @@ namespace Torrifen.Tests
 			Assert.Equal(60, s.Score);
 			s.Step(40);
 			Assert.Equal(50, s.Score);
-			Assert.DoesNotContain(Items(), l => l.Contains("game_stage1_01"));
+			Assert.DoesNotContain(Play.Items(), l => l.Contains("game_stage1_01"));
 			s.ReleaseScene();
-			Assert.Single(Items());
+			Assert.Single(Play.Items());
 		}
 
 		// Only a landed item reaching the top trigger sets IsTrigger; the trigger follows the view's top edge.

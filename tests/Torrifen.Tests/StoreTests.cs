@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Sce.PlayStation.Core.Services;
 using Sce.PlayStation.HighLevel.UI;
 using Torrifen;
@@ -26,11 +25,6 @@ namespace Torrifen.Tests
 			return Play.Look();
 		}
 
-		static int Count(string text)
-		{
-			return Regex.Matches(Play.Output, Regex.Escape(text)).Count;
-		}
-
 		[Fact]
 		public void LockedStageOpensStoreAndUnpaidPurchaseLeavesItLocked()
 		{
@@ -45,8 +39,8 @@ namespace Torrifen.Tests
 			Play.TapDesign(1183, 93);	// close
 			Play.TapDesign(763, 317);	// still for sale: the dialog opens again
 			Play.TapDesign(1183, 93);
-			Assert.Equal(2, Count("dialog hidden: PurchaseDialog"));
-			Assert.Equal(0, Count("StoreMessage"));
+			Assert.Equal(2, Play.Count(Play.Output, "dialog hidden: PurchaseDialog"));
+			Assert.Equal(0, Play.Count(Play.Output, "StoreMessage"));
 
 			Play.TapDesign(1181, 93);	// back
 			Assert.Contains("button_stage2_lock.png", Play.Look());
@@ -63,9 +57,9 @@ namespace Torrifen.Tests
 				Play.Frames(3);
 				Assert.Contains("dialog shown: StoreMessage", Play.Output);
 				Play.Tap(480, 317);	// OK closes the message and the purchase dialog
-				Assert.Equal(1, Count("dialog hidden: PurchaseDialog"));
+				Assert.Equal(1, Play.Count(Play.Output, "dialog hidden: PurchaseDialog"));
 				Play.TapDesign(763, 317);	// bought: no dialog
-				Assert.Equal(1, Count("dialog shown: PurchaseDialog"));
+				Assert.Equal(1, Play.Count(Play.Output, "dialog shown: PurchaseDialog"));
 
 				Play.TapDesign(1181, 93);	// back
 				string look = Play.Look();
