@@ -58,7 +58,8 @@ namespace Torrifen.Tests
 		public void AStageIsPlayedByDraggingItemsOntoTheStand(int stage)
 		{
 			Play.Start();
-			OptionManager.SetPurchasedStage(stage, true);
+			if (stage > 1)	// stage 1 is open from the first start
+				OptionManager.SetPurchasedStage(stage, true);
 			UISystem.SetScene(new SelectScene());
 			Play.TapDesign(230 + 205 * (stage - 1), 346);
 			Play.Frames(200);
