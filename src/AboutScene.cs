@@ -48,7 +48,7 @@ namespace Torrifen
 			createSelectScene ();
 
 			aboutBase = new ContainerWidget ();
-			aboutBase.SetSize (1280.0f * Util.renderScale, ScrollWidth * Util.renderScale);
+			aboutBase.SetSize (Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 			aboutBase.SetPosition (Util.offsetX + 0.0f, Util.offsetY + 0.0f);
 			RootWidget.AddChildLast (aboutBase);
 			scaleRate = 0.0f;
@@ -64,7 +64,7 @@ namespace Torrifen
 			aboutImage = new ImageBox();
 			aboutImage.Image = new ImageAsset(Util.name("/Application/assets/about.png"));
 			aboutImage.ImageScaleType = ImageScaleType.AspectInside;
-			aboutImage.SetSize (1280.0f * Util.renderScale, ScrollWidth * Util.renderScale);
+			aboutImage.SetSize (Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 			aboutImage.SetPosition (0.0f, 0.0f);
 			aboutBase.AddChildLast (aboutImage);
 
@@ -91,7 +91,7 @@ namespace Torrifen
 			aboutBase.AddChildLast(contactButton);
 
 			aboutDetailBase = new ContainerWidget ();
-			aboutDetailBase.SetSize (1280.0f * Util.renderScale, ScrollWidth * Util.renderScale);
+			aboutDetailBase.SetSize (Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 			aboutDetailBase.SetPosition (Util.offsetX + 0.0f, Util.offsetY + 0.0f);
 			aboutDetailBase.Visible = false;
 			RootWidget.AddChildLast (aboutDetailBase);
@@ -99,7 +99,7 @@ namespace Torrifen
 			aboutDetailImage = new ImageBox();
 			aboutDetailImage.Image = new ImageAsset(Util.name("/Application/assets/about_waku.png"));
 			aboutDetailImage.ImageScaleType = ImageScaleType.AspectInside;
-			aboutDetailImage.SetSize (1280.0f * Util.renderScale, ScrollWidth * Util.renderScale);
+			aboutDetailImage.SetSize (Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 			aboutDetailImage.SetPosition (0.0f, 0.0f);
 			aboutDetailBase.AddChildLast (aboutDetailImage);
 
@@ -218,23 +218,23 @@ namespace Torrifen
 
 		protected override void OnHidden()
 		{
-			(aboutBG).Dispose();
-			(aboutBase).Dispose();
-			(aboutImage.Image).UnloadFromCache();
-			(aboutImage.Image).Dispose();
-			(aboutImage).Dispose();
-			(backButton).Dispose();
-			(policyButton).Dispose();
-			(contactButton).Dispose();
-			(aboutDetailBase).Dispose();
-			(aboutDetailImage.Image).UnloadFromCache();
-			(aboutDetailImage.Image).Dispose();
-			(aboutDetailImage).Dispose();
-			(scroll).Dispose();
-			(agreementLabel1).Dispose();
-			(agreementLabel2).Dispose();
-			(policyLabel).Dispose();
-			(contactLabel).Dispose();
+			aboutBG.Dispose();
+			aboutBase.Dispose();
+			aboutImage.Image.UnloadFromCache();
+			aboutImage.Image.Dispose();
+			aboutImage.Dispose();
+			backButton.Dispose();
+			policyButton.Dispose();
+			contactButton.Dispose();
+			aboutDetailBase.Dispose();
+			aboutDetailImage.Image.UnloadFromCache();
+			aboutDetailImage.Image.Dispose();
+			aboutDetailImage.Dispose();
+			scroll.Dispose();
+			agreementLabel1.Dispose();
+			agreementLabel2.Dispose();
+			policyLabel.Dispose();
+			contactLabel.Dispose();
 		}
 
 		private void createSelectScene() {
@@ -247,7 +247,7 @@ namespace Torrifen
 			sprite.Image = new ImageAsset( Util.name ("/Application/assets/top/stageselect_bg.png"));
 			sprite.ImageScaleType = ImageScaleType.AspectInside;
 			sprite.SetPosition (Util.offsetX + 0.0f, Util.offsetY + 0.0f);
-			sprite.SetSize (1280.0f * Util.renderScale, ScrollWidth * Util.renderScale);
+			sprite.SetSize (Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 			aboutBG.AddChildLast(sprite);
 
 			//１〜５ステージ
