@@ -40,7 +40,7 @@ namespace Torrifen
 				this.DesignWidth = global::Sce.PlayStation.HighLevel.UI.UISystem.GraphicsContext.Screen.Height;
 				this.DesignHeight = global::Sce.PlayStation.HighLevel.UI.UISystem.GraphicsContext.Screen.Width;
 				HelpImage.SetPosition(Util.offsetY+0, Util.offsetX+0);
-				HelpImage.SetSize(720 * Util.renderScale, 1280 * Util.renderScale);
+				HelpImage.SetSize(Util.baseHeight * Util.renderScale, Util.baseWidth * Util.renderScale);
 				HelpImage.Anchors = global::Sce.PlayStation.HighLevel.UI.Anchors.None;
 				HelpImage.Visible = true;
 				break;
@@ -48,7 +48,7 @@ namespace Torrifen
 				this.DesignWidth = global::Sce.PlayStation.HighLevel.UI.UISystem.GraphicsContext.Screen.Width;
 				this.DesignHeight = global::Sce.PlayStation.HighLevel.UI.UISystem.GraphicsContext.Screen.Height;
 				HelpImage.SetPosition(Util.offsetX+0, Util.offsetY+0);
-				HelpImage.SetSize(1280 * Util.renderScale, 720 * Util.renderScale);
+				HelpImage.SetSize(Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 				HelpImage.Anchors = global::Sce.PlayStation.HighLevel.UI.Anchors.None;
 				HelpImage.Visible = true;
 				break;
@@ -183,7 +183,7 @@ namespace Torrifen
 			bg.Image = new ImageAsset(Util.name("/Application/assets/top/stageselect_bg.png"));
 			bg.ImageScaleType = ImageScaleType.AspectInside;
 			bg.SetPosition(Util.offsetX+0, Util.offsetY+0);
-			bg.SetSize(1280*Util.renderScale, 720*Util.renderScale);
+			bg.SetSize(Util.baseWidth*Util.renderScale, Util.baseHeight*Util.renderScale);
 			helpBG.AddChildLast(bg);
 			
 			

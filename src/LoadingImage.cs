@@ -23,7 +23,7 @@ namespace Torrifen
 			background = new ImageBox ();
 			background.Image = new ImageAsset (Util.name ("/Application/assets/loading_bg.png"));
 			background.SetPosition (Util.offsetX + 0.0f, Util.offsetY + 0.0f);
-			background.SetSize (1280.0f*Util.renderScale, 720.0f*Util.renderScale);
+			background.SetSize (Util.baseWidth*Util.renderScale, Util.baseHeight*Util.renderScale);
 			this.AddChildLast (background);
 
 			// Other images
@@ -31,7 +31,7 @@ namespace Torrifen
 			for (int i = 0; i < imageNumber; i++) {
 				images [i] = new ImageBox ();
 				images [i].Image = new ImageAsset (Util.name ("/Application/assets/loading01_0" + i + ".png"));
-				images [i].SetPosition (Util.offsetX + (1280.0f - (images [i].Image.Width + 20.0f))*Util.renderScale, Util.offsetY + (720.0f - (images [i].Image.Height + 20.0f))*Util.renderScale);
+				images [i].SetPosition (Util.offsetX + (Util.baseWidth - (images [i].Image.Width + 20.0f))*Util.renderScale, Util.offsetY + (Util.baseHeight - (images [i].Image.Height + 20.0f))*Util.renderScale);
 				images [i].SetSize (images [i].Image.Width*Util.renderScale, images [i].Image.Height*Util.renderScale);
 				images [i].Visible = false;
 				this.AddChildLast (images [i]);

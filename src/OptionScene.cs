@@ -61,7 +61,7 @@ namespace Torrifen
 
 				// Setup portrait mode layout.
 				OptionImage.SetPosition(Util.offsetY+0, Util.offsetX+0);
-				OptionImage.SetSize(720 * Util.renderScale, 1280 * Util.renderScale);
+				OptionImage.SetSize(Util.baseHeight * Util.renderScale, Util.baseWidth * Util.renderScale);
 				OptionImage.Anchors = Anchors.None;
 				OptionImage.Visible = true;
 				
@@ -82,7 +82,7 @@ namespace Torrifen
 
 				// Setup landscape mode layout.
 				OptionImage.SetPosition( Util.offsetX+ 0, Util.offsetY+ 0);
-				OptionImage.SetSize(1280 * Util.renderScale, 720 * Util.renderScale);
+				OptionImage.SetSize(Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 				OptionImage.Anchors = Anchors.None;
 				OptionImage.Visible = true;
 				
@@ -364,7 +364,7 @@ namespace Torrifen
 			image.Image = new ImageAsset( Util.name("/Application/assets/top/stageselect_bg.png"));
 			image.ImageScaleType = ImageScaleType.AspectInside;
 			image.SetPosition( Util.offsetX+ (0 * Util.renderScale), Util.offsetY+ (0 * Util.renderScale));
-			image.SetSize(1280 * Util.renderScale, 720 * Util.renderScale);
+			image.SetSize(Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 			optionBG.AddChildLast(image);
 
 			for( int i = 0; i < 5; i++ )

@@ -57,7 +57,7 @@ namespace Torrifen
 				this.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.None;
 
 				ImageBox_1.SetPosition (Util.offsetY + 0.0f, Util.offsetX + 0.0f);
-				ImageBox_1.SetSize (720.0f * Util.renderScale, 1280.0f * Util.renderScale);
+				ImageBox_1.SetSize (Util.baseHeight * Util.renderScale, Util.baseWidth * Util.renderScale);
 				ImageBox_1.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.None;
 				ImageBox_1.Visible = true;
 
@@ -78,7 +78,7 @@ namespace Torrifen
 				this.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.None;
 
 				ImageBox_1.SetPosition (Util.offsetX + 0.0f, Util.offsetY + 0.0f);
-				ImageBox_1.SetSize (1280.0f*Util.renderScale, 720.0f*Util.renderScale);
+				ImageBox_1.SetSize (Util.baseWidth*Util.renderScale, Util.baseHeight*Util.renderScale);
 				ImageBox_1.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.None;
 				ImageBox_1.Visible = true;
 

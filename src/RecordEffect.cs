@@ -190,8 +190,8 @@ namespace Torrifen
 				}
 				imageX[numindx] = posx[numindx] * Util.renderScale;
 				imageY[numindx] = posy[numindx] * Util.renderScale;
-				imageW[numindx] = 1280 * scale[numindx] * Util.renderScale;
-				imageH[numindx] = 720 * scale[numindx] * Util.renderScale;
+				imageW[numindx] = Util.baseWidth * scale[numindx] * Util.renderScale;
+				imageH[numindx] = Util.baseHeight * scale[numindx] * Util.renderScale;
 				interval[numindx] = intervalMax;
 				wait[numindx] = time[numindx];
 				imageIndex[numindx] = 0;

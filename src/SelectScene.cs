@@ -85,7 +85,7 @@ namespace Torrifen
 				DesignWidth = UISystem.GraphicsContext.Screen.Height;
 				DesignHeight = UISystem.GraphicsContext.Screen.Width;
 				backgroundImage.SetPosition(Util.offsetY + 0*Util.renderScale,Util.offsetX + 0*Util.renderScale);
-				backgroundImage.SetSize(720 *Util.renderScale, 1280 *Util.renderScale);
+				backgroundImage.SetSize(Util.baseHeight *Util.renderScale, Util.baseWidth *Util.renderScale);
 				backgroundImage.Anchors = Anchors.None;
 				backgroundImage.Visible = true;
 				for(int i=0; i<5; i++){
@@ -117,7 +117,7 @@ namespace Torrifen
 				DesignWidth = UISystem.GraphicsContext.Screen.Width;
 				DesignHeight = UISystem.GraphicsContext.Screen.Height;
 				backgroundImage.SetPosition(Util.offsetX + 0*Util.renderScale, Util.offsetY + 0*Util.renderScale);
-				backgroundImage.SetSize(1280 *Util.renderScale, 720 *Util.renderScale);
+				backgroundImage.SetSize(Util.baseWidth *Util.renderScale, Util.baseHeight *Util.renderScale);
 				backgroundImage.Anchors = Anchors.None;
 				backgroundImage.Visible = true;
 

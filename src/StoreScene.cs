@@ -75,7 +75,7 @@ namespace Torrifen
 				this.DesignWidth = UISystem.GraphicsContext.Screen.Height;
 				this.DesignHeight = UISystem.GraphicsContext.Screen.Width;
 				this.StoreImage.SetPosition(Util.offsetY + 0.0f,Util.offsetX + 0.0f);
-				this.StoreImage.SetSize(720.0f * Util.renderScale,1280.0f * Util.renderScale);
+				this.StoreImage.SetSize(Util.baseHeight * Util.renderScale,Util.baseWidth * Util.renderScale);
 				this.StoreImage.Anchors = Anchors.None;
 				this.StoreImage.Visible = true;
 				this.ItemList.SetPosition(Util.offsetY + 282.0f * Util.renderScale,Util.offsetX + 142.0f * Util.renderScale);
@@ -95,7 +95,7 @@ namespace Torrifen
 				this.DesignWidth = UISystem.GraphicsContext.Screen.Width;
 				this.DesignHeight = UISystem.GraphicsContext.Screen.Height;
 				this.StoreImage.SetPosition(Util.offsetX + 0.0f,Util.offsetY + 0.0f);
-				this.StoreImage.SetSize(1280.0f * Util.renderScale,720.0f * Util.renderScale);
+				this.StoreImage.SetSize(Util.baseWidth * Util.renderScale,Util.baseHeight * Util.renderScale);
 				this.StoreImage.Anchors = Anchors.None;
 				this.StoreImage.Visible = true;
 				this.ItemList.SetPosition(Util.offsetX + 100.0f * Util.renderScale,Util.offsetY + 200.0f * Util.renderScale);
@@ -249,7 +249,7 @@ namespace Torrifen
 			bgImage.Image = new ImageAsset (Util.name ("/Application/assets/top/stageselect_bg.png"));
 			bgImage.ImageScaleType = ImageScaleType.AspectInside;
 			bgImage.SetPosition(Util.offsetX+0.0f,Util.offsetY+0.0f);
-			bgImage.SetSize(1280.0f * Util.renderScale,720.0f * Util.renderScale);
+			bgImage.SetSize(Util.baseWidth * Util.renderScale,Util.baseHeight * Util.renderScale);
 
 			this.storeBG.AddChildLast (bgImage);
 

@@ -39,7 +39,7 @@ namespace Torrifen
 			backgroundImage.Image = new ImageAsset(Util.name("/Application/assets/game_end_bg.png"));
 			backgroundImage.ImageScaleType = ImageScaleType.AspectInside;
 			backgroundImage.SetPosition(Util.offsetX+0, Util.offsetY+0);
-			backgroundImage.SetSize(1280 * Util.renderScale, 720 * Util.renderScale);
+			backgroundImage.SetSize(Util.baseWidth * Util.renderScale, Util.baseHeight * Util.renderScale);
 			AddChildLast(backgroundImage);
 
 			rankStar = new RankStar(400 * Util.renderScale);
