@@ -54,7 +54,7 @@ namespace Torrifen
 
 		private void SetImageStage (int number)
 		{
-			if (number >= 1 && number <= 5) {
+			if (number >= 1 && number <= Util.stageNum) {
 				imageDictionary.Add ("game_stage" + number + "_bg.png", new ImageAsset (Util.name ("/Application/assets/game_stage" + number + "_bg.png"), true));
 				imageDictionary.Add ("game_stage" + number + "_01.png", new ImageAsset (Util.name ("/Application/assets/game_stage" + number + "_01.png"), true));
 				imageDictionary.Add ("game_stage" + number + "_02.png", new ImageAsset (Util.name ("/Application/assets/game_stage" + number + "_02.png"), true));

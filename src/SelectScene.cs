@@ -11,7 +11,7 @@ namespace Torrifen
 		private Button helpButton;
 		private Button optionButton;
 		private Button aboutButton;
-		private Button[] stageButton = new Button[5];
+		private Button[] stageButton = new Button[Util.stageNum];
 		
 		// Image
 		private LayoutOrientation _currentLayoutOrientation;      
@@ -50,14 +50,14 @@ namespace Torrifen
 			optionButton.Name = "optionButton";
 			aboutButton = new Button();
 			aboutButton.Name = "aboutButton";
-			for(int i=0; i<5; i++){
+			for(int i=0; i<Util.stageNum; i++){
 				stageButton[i] = new Button();
 				stageButton[i].Name = ""+(i+1);
 			}
 
 			backgroundImage.Image = null;
 			backgroundImage.ImageScaleType = ImageScaleType.AspectOutside;
-			for(int i=0; i<5; i++){
+			for(int i=0; i<Util.stageNum; i++){
 				stageButton[i].IconImage = null;
 			}
 			helpButton.IconImage = null;
@@ -65,7 +65,7 @@ namespace Torrifen
 			aboutButton.IconImage = null;
 
 			RootWidget.AddChildLast(backgroundImage);
-			for(int i=0; i<5; i++){
+			for(int i=0; i<Util.stageNum; i++){
 				RootWidget.AddChildLast(stageButton[i]);
 			}
 			RootWidget.AddChildLast(helpButton);
@@ -88,7 +88,7 @@ namespace Torrifen
 				backgroundImage.SetSize(Util.baseHeight *Util.renderScale, Util.baseWidth *Util.renderScale);
 				backgroundImage.Anchors = Anchors.None;
 				backgroundImage.Visible = true;
-				for(int i=0; i<5; i++){
+				for(int i=0; i<Util.stageNum; i++){
 					stageButton[i].SetPosition(Util.offsetY + 282*Util.renderScale,Util.offsetX + 130 *Util.renderScale);
 					stageButton[i].SetSize(129 *Util.renderScale, 200 *Util.renderScale);
 					stageButton[i].Y += (stageButton[i].Height + 5*Util.renderScale)*i;
@@ -121,7 +121,7 @@ namespace Torrifen
 				backgroundImage.Anchors = Anchors.None;
 				backgroundImage.Visible = true;
 
-				for(int i=0; i<5; i++){
+				for(int i=0; i<Util.stageNum; i++){
 					stageButton[i].SetPosition(Util.offsetX + 130*Util.renderScale, Util.offsetY + 282 *Util.renderScale);
 					stageButton[i].SetSize(200 *Util.renderScale, 129 *Util.renderScale);
 					stageButton[i].X += (stageButton[i].Width + 5*Util.renderScale)*i;
