@@ -109,7 +109,7 @@ namespace Torrifen
 			{
 				dropItems[i] = new ImageBox();
 				currentStage.FetchItemImage(dropItems[i], i);
-				dropItems[i].SetSize(130f * Util.renderScale, 130f * Util.renderScale);
+				dropItems[i].SetSize(Util.nextWidth * Util.renderScale, Util.nextHeight * Util.renderScale);
 				dropItems[i].PivotType = PivotType.MiddleCenter;
 				dropItems[i].ImageScaleType = ImageScaleType.AspectInside;
 				dropItems[i].Visible = false;
@@ -141,7 +141,7 @@ namespace Torrifen
 			float wRate = (float)screenWidth / (float)backgroundImageWidth;
 			float hRate = (float)screenHeight / (float)backgroundImageHeight;
 			var maxRate = (wRate > hRate) ? wRate : hRate;
-			renderScalePart = (renderScale - maxRate) / (float)5;
+			renderScalePart = (renderScale - maxRate) / scaleCountMax;
 
 			// 背景の表示 start
 			backgroundImage = new ImageBox();
@@ -447,7 +447,7 @@ namespace Torrifen
 			currentItem = currentStage.CurrentItem;
 			foreach (ImageBox image in dropItems)
 			{
-				image.SetSize(130f * Util.renderScale, 130f * Util.renderScale);
+				image.SetSize(Util.nextWidth * Util.renderScale, Util.nextHeight * Util.renderScale);
 			}
 			SetDropItem(currentItem);
 
@@ -502,10 +502,10 @@ namespace Torrifen
 			float x = e.WorldPosition.X;
 			float y = e.WorldPosition.Y;
 			dropItems[currentItem].SetPosition(x, y);
-			dropItems[currentItem].SetSize(160f * Util.renderScale, 160f * Util.renderScale);
+			dropItems[currentItem].SetSize(Util.itemWidth * Util.renderScale, Util.itemHeight * Util.renderScale);
 			if (currentItem == 2 || currentItem == 3)
 			{
-				dropItems[currentItem].SetSize(dropItems[currentItem].Width * 1.2f, dropItems[currentItem].Height * 1.2f);
+				dropItems[currentItem].SetSize(dropItems[currentItem].Width * Util.torrifenScale, dropItems[currentItem].Height * Util.torrifenScale);
 			}
 		}
 
@@ -514,7 +514,7 @@ namespace Torrifen
 		{
 			var image = (ImageBox)e.Source;
 			dropItems[currentItem].Alpha = 1f;
-			dropItems[currentItem].SetSize(130f * Util.renderScale, 130f * Util.renderScale);
+			dropItems[currentItem].SetSize(Util.nextWidth * Util.renderScale, Util.nextHeight * Util.renderScale);
 
 			float x = (e.WorldPosition.X - UISystem.GraphicsContext.Screen.Width / 2) / renderScale;
 			float y = ((-e.WorldPosition.Y) + UISystem.GraphicsContext.Screen.Height / 2) / renderScale;

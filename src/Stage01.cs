@@ -44,10 +44,10 @@ namespace Torrifen
 				int width = itemImages [i].Width;
 				int height = itemImages [i].Height;
 				int max = width > height ? width : height;
-				itemScales [i] = 160.0f / (float)max;
+				itemScales [i] = Util.itemWidth / max;
 			}
-			itemScales [2] *= 1.2f;
-			itemScales [3] *= 1.2f;
+			itemScales [2] *= Util.torrifenScale;
+			itemScales [3] *= Util.torrifenScale;
 			this.standScale = 1.0f;
 	
 			this.itemScores [0] = 10;

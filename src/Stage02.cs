@@ -47,10 +47,10 @@ namespace Torrifen
 
 				//スケールが1すなわち160ピクセルになるよう設定
 				int maxWHvalue = width > height ? width : height;
-				itemScales [i] = 160f / maxWHvalue;
+				itemScales [i] = Util.itemWidth / maxWHvalue;
 			}
-			itemScales [2] *= 1.2f;
-			itemScales [3] *= 1.2f;
+			itemScales [2] *= Util.torrifenScale;
+			itemScales [3] *= Util.torrifenScale;
 
 			standScale = 1.0f;
 

@@ -47,10 +47,10 @@ namespace Torrifen
 				float w = itemImages[k].Width;
 				float h = itemImages[k].Height;
 				float max =  w > h ? w : h;
-				itemScales[k] = 160f/max;
+				itemScales[k] = Util.itemWidth/max;
 			}
-			itemScales[2] *= 1.2f;
-			itemScales[3] *= 1.2f;
+			itemScales[2] *= Util.torrifenScale;
+			itemScales[3] *= Util.torrifenScale;
 			
 			//スケール
 			standScale = 1;

@@ -47,10 +47,10 @@ namespace Torrifen
 				int w = itemImages[i].Width;
 				int h = itemImages[i].Height;
 				int l = w > h ? w : h;
-				itemScales[i] = 160.0f / (float)l;
+				itemScales[i] = Util.itemWidth / l;
 			}
-			itemScales[2] *= 1.2f;
-			itemScales[3] *= 1.2f;
+			itemScales[2] *= Util.torrifenScale;
+			itemScales[3] *= Util.torrifenScale;
 			
 			//StandScale
 			standScale = 1.0f;

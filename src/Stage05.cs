@@ -33,10 +33,10 @@ namespace Torrifen
 				int width = itemImages[i].Width;
 				int height = itemImages[i].Height;
 				int max = (width > height) ? width : height;
-				itemScales[i] = 160.0f/max;
+				itemScales[i] = Util.itemWidth/max;
 			}
-			itemScales[2] *= 1.2f;
-			itemScales[3] *= 1.2f;
+			itemScales[2] *= Util.torrifenScale;
+			itemScales[3] *= Util.torrifenScale;
 			standScale = 1.0f;
 			
 			itemScores[0] = 10;
