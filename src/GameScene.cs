@@ -126,7 +126,7 @@ namespace Torrifen
 			currentItem = currentStage.CurrentItem;
 
 			setScore(currentStage.Score);
-			timeLabel.Number = (long)Math.Ceiling((float)currentStage.TimeLimit / 1000f);
+			timeLabel.Number = (long)Math.Ceiling(currentStage.TimeLimit / 1000f);
 		}
 
 		private void AppearBackgroundWidget()
@@ -138,8 +138,8 @@ namespace Torrifen
 
 			float backgroundImageWidth = 2666;
 			float backgroundImageHeight = 1500;
-			float wRate = (float)screenWidth / (float)backgroundImageWidth;
-			float hRate = (float)screenHeight / (float)backgroundImageHeight;
+			float wRate = screenWidth / backgroundImageWidth;
+			float hRate = screenHeight / backgroundImageHeight;
 			var maxRate = (wRate > hRate) ? wRate : hRate;
 			renderScalePart = (renderScale - maxRate) / scaleCountMax;
 
@@ -304,7 +304,7 @@ namespace Torrifen
 				int elapsedTimeMS = (int)stopWatch.ElapsedMilliseconds;
 				int gameTimeMS = currentStage.TimeLimit - elapsedTimeMS;
 				setScore(currentStage.Score);
-				timeLabel.Number = (long)Math.Ceiling((float)gameTimeMS / 1000f);
+				timeLabel.Number = (long)Math.Ceiling(gameTimeMS / 1000f);
 
 				if (gameTimeMS <= 0)
 				{
@@ -458,7 +458,7 @@ namespace Torrifen
 			recordLabel.Number = (recordScore == -1) ? 0 : recordScore;
 			currentStage.objectUpdate(0, renderScale);
 			setScore(currentStage.Score);
-			timeLabel.Number = (long)Math.Ceiling((float)currentStage.TimeLimit / 1000f);
+			timeLabel.Number = (long)Math.Ceiling(currentStage.TimeLimit / 1000f);
 
 			readyDialog.StartImage();
 			readyDialog.Show();
@@ -498,7 +498,6 @@ namespace Torrifen
 		// ドロップするアイテムのドラッグイベント
 		void ItemStartDragEventHandler(object sender, DragEventArgs e)
 		{
-			var image = (ImageBox)e.Source;
 			float x = e.WorldPosition.X;
 			float y = e.WorldPosition.Y;
 			dropItems[currentItem].SetPosition(x, y);
@@ -512,7 +511,6 @@ namespace Torrifen
 		// ドロップするアイテムのドラッグ終了イベント
 		void ItemEndDragEventHandler(object sender, DragEventArgs e)
 		{
-			var image = (ImageBox)e.Source;
 			dropItems[currentItem].Alpha = 1f;
 			dropItems[currentItem].SetSize(Util.nextWidth * Util.renderScale, Util.nextHeight * Util.renderScale);
 
@@ -535,8 +533,6 @@ namespace Torrifen
 		// ドロップするアイテムのドラッグ中イベント
 		void ItemDragEventHandler(object sender, DragEventArgs e)
 		{
-			var image = (ImageBox)e.Source;
-
 			float x = e.WorldPosition.X;
 			float y = e.WorldPosition.Y;
 			dropItems[currentItem].SetPosition(x, y);

@@ -67,7 +67,7 @@ namespace Torrifen
 		public void Dispose ()
 		{
 			foreach (ImageAsset imageElement in imageDictionary.Values) {
-				bool err = imageElement.UnloadFromCache ();
+				imageElement.UnloadFromCache ();
 				imageElement.Dispose ();
 			}
 			imageDictionary.Clear ();

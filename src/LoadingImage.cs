@@ -16,7 +16,7 @@ namespace Torrifen
 		public LoadingImage ()
 		{
 			// Set Image Size
-			SetSize ((float)UISystem.GraphicsContext.Screen.Width, (float)UISystem.GraphicsContext.Screen.Height);
+			SetSize (UISystem.GraphicsContext.Screen.Width, UISystem.GraphicsContext.Screen.Height);
 			SetPosition (0.0f, 0.0f);
 
 			// Background Setting

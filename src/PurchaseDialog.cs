@@ -53,7 +53,7 @@ namespace Torrifen
 			switch (orientation) {
 			case LayoutOrientation.Vertical:
 				this.SetPosition (0.0f, 0.0f);
-				this.SetSize ((float)UISystem.GraphicsContext.Screen.Height, (float)UISystem.GraphicsContext.Screen.Width);
+				this.SetSize (UISystem.GraphicsContext.Screen.Height, UISystem.GraphicsContext.Screen.Width);
 				this.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.None;
 
 				ImageBox_1.SetPosition (Util.offsetY + 0.0f, Util.offsetX + 0.0f);
@@ -74,7 +74,7 @@ namespace Torrifen
 			case LayoutOrientation.Horizontal:
 			{
 				this.SetPosition (0.0f, 0.0f);
-				this.SetSize ((float)UISystem.GraphicsContext.Screen.Width, (float)UISystem.GraphicsContext.Screen.Height);
+				this.SetSize (UISystem.GraphicsContext.Screen.Width, UISystem.GraphicsContext.Screen.Height);
 				this.Anchors = Sce.PlayStation.HighLevel.UI.Anchors.None;
 
 				ImageBox_1.SetPosition (Util.offsetX + 0.0f, Util.offsetY + 0.0f);

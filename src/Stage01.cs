@@ -67,14 +67,14 @@ namespace Torrifen
 			//			PhysicsShapeという箱に図形の座標集合を詰め込んでから、sceneShapesに格納する
 	
 			//			1.床画像の位置を作成
-			this.sceneShapes [this.numShape] = new PhysicsShape (new Vector2 ((float)(this.screenWidth / 2), 35) * this.screenScale);
+			this.sceneShapes [this.numShape] = new PhysicsShape (new Vector2 (this.screenWidth / 2, 35) * this.screenScale);
 			this.numShape++;
 	
 			//		ここまで（床画像の位置を作成）
 	
 			//		2.発射台画像の位置を作成
 			this.sceneShapes [this.numShape] = new PhysicsShape (
-				new Vector2 ((float)(this.screenWidth / 2), 100 * this.screenScale)
+				new Vector2 (this.screenWidth / 2, 100 * this.screenScale)
 			);
 			this.numShape++;
 			//		ここまで（発射台画像の位置を作成）
@@ -441,7 +441,7 @@ namespace Torrifen
 			}
 
 			// "position2.X = posCannon.X" meaning "the cannon body got the user defined position"
-			Vector2 position2XC = new Vector2 (posCannon.X, posCannon.Y + (float)0f*standScale);
+			Vector2 position2XC = new Vector2 (posCannon.X, posCannon.Y + 0f*standScale);
 			PhysicsBody.MergeBodyWithPos (
 				this.sceneBodies,
 				bodyNumbers2,

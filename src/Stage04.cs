@@ -71,10 +71,10 @@ namespace Torrifen
 			soundManager = new SoundManager(itemNumber);
 			
 			//SceneShape		
-			Vector2 pickupPoint = new Vector2((float)(screenWidth/2), 35);
+			Vector2 pickupPoint = new Vector2(screenWidth/2, 35);
 			sceneShapes[numShape++] = new PhysicsShape(pickupPoint*screenScale);
 			
-			Vector2 ropeUpPoint = new Vector2((float)(screenWidth/2), 100*screenScale);
+			Vector2 ropeUpPoint = new Vector2(screenWidth/2, 100*screenScale);
 			sceneShapes[numShape++] = new PhysicsShape(ropeUpPoint);
 			
 			Vector2[] standPoints = new Vector2[4];
@@ -355,7 +355,7 @@ namespace Torrifen
 					angleFixMove = -(Math.PI/40 + Math.PI/10	* (float)Math.Floor((double)(i) / 2));
 				} else {
 					angleFixMove = (Math.PI/40 + Math.PI/10
-						* (float)Math.Floor((double)(i) / (double)2.0));
+						* (float)Math.Floor((double)(i) / 2.0));
 				}
 
 
@@ -378,8 +378,8 @@ namespace Torrifen
 			{
 				sceneBodies[numBody] = new PhysicsBody(sceneShapes[5], 10);
 				sceneBodies[numBody].position = sceneBodies[numBody-2].position;
-				sceneBodies[numBody].position.X += (float)200*screenScale*(i==0?1:-1);
-				sceneBodies[numBody].position.Y += (float)55*screenScale;
+				sceneBodies[numBody].position.X += 200*screenScale*(i==0?1:-1);
+				sceneBodies[numBody].position.Y += 55*screenScale;
 				sceneBodies[numBody].rotation = 0;
 				sceneBodies[numBody].shapeIndex = 5;
 				sceneBodies[numBody].groupFilter = 1;
@@ -425,7 +425,7 @@ namespace Torrifen
 			numBody++;
 			compoundNo++;			
 			
-			Vector2 tireRightPoint = new Vector2(machinePos.X+(float)245.5*standScale,machinePos.Y-(float)62.5*standScale);
+			Vector2 tireRightPoint = new Vector2(machinePos.X+245.5f*standScale,machinePos.Y-62.5f*standScale);
 			sceneBodies[numBody] = new PhysicsBody(sceneShapes[4], 10);
 			sceneBodies[numBody].position = tireRightPoint*screenScale;
 			sceneBodies[numBody].rotation = 0;

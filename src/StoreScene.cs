@@ -56,7 +56,7 @@ namespace Torrifen
 			this.ItemList.ScrollBarVisibility = ScrollBarVisibility.ScrollableVisible;
 			this.ItemList.SetListItemCreator(StoreItem.Creator);
 			this.button.TextColor = Util.color(0,0,0,255);
-			this.button.TextFont = new UIFont(FontAlias.System,(int)25,FontStyle.Regular);
+			this.button.TextFont = new UIFont(FontAlias.System,25,FontStyle.Regular);
 
 
 			this.RootWidget.AddChildLast(this.StoreImage);
@@ -153,7 +153,7 @@ namespace Torrifen
 			createSelectScene();
 			
 			this.storeBase = new ContainerWidget();
-			this.storeBase.SetSize((float)UISystem.GraphicsContext.Screen.Width,(float)UISystem.GraphicsContext.Screen.Height);
+			this.storeBase.SetSize(UISystem.GraphicsContext.Screen.Width,UISystem.GraphicsContext.Screen.Height);
 			this.storeBase.SetPosition(0,0);
 			this.RootWidget.AddChildLast(this.storeBase);
 			this.scaleRate=0.0f;
@@ -241,7 +241,7 @@ namespace Torrifen
 		}
 		void createSelectScene (){
 			this.storeBG = new ContainerWidget();
-			this.storeBG.SetSize ((float)UISystem.GraphicsContext.Screen.Width, (float)UISystem.GraphicsContext.Screen.Height);
+			this.storeBG.SetSize (UISystem.GraphicsContext.Screen.Width, UISystem.GraphicsContext.Screen.Height);
 			this.storeBG.SetPosition(0,0);
 			this.RootWidget.AddChildLast(this.storeBG);
 
