@@ -68,6 +68,7 @@ namespace Torrifen.Tests
 				Assert.Contains("button_stage2.png", Restart(false));
 			} finally {
 				InAppPurchaseDialog.SetTicketValid("stage2", false);
+				System.IO.File.Delete(Play.SaveFile);
 			}
 		}
 	}
